@@ -1,0 +1,31 @@
+namespace KactusDiscovery
+{
+    using System.ServiceModel;
+
+    /// <summary>
+    /// Opens a WCF channel of contract T to the application server over net.tcp, with no security.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        private T channel;
+
+        /// <summary>
+        /// valueA is the server (host and port, such as 127.0.0.1:8523) and valueB the service's
+        /// name; the channel goes to net.tcp://valueA/valueB.
+        /// </summary>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            NetTcpBinding vBinding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress vDireccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            channel = new ChannelFactory<T>(vBinding, vDireccion).CreateChannel();
+        }
+
+        /// <summary>
+        /// The channel built by the constructor.
+        /// </summary>
+        public T Channel
+        {
+            get { return channel; }
+        }
+    }
+}
