@@ -62,10 +62,18 @@ namespace AppServer
             return pDatos == null ? 0 : pDatos.Length;
         }
 
+        /// <summary>
+        /// True when there is no first item, or it is empty.
+        /// </summary>
+        private static bool PrimeroVacio(object[] pDatos)
+        {
+            return Cantidad(pDatos) == 0 || string.IsNullOrEmpty(Convert.ToString(pDatos[0]));
+        }
+
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Llamada("ProgramLogin", Texto(pDataIN));
-            if (Cantidad(pDataIN) == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            if (PrimeroVacio(pDataIN))
             {
                 pDataOUT = new object[0];
                 pStError = "Usuario no informado";
@@ -93,7 +101,7 @@ namespace AppServer
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Llamada("EjecutarSQL", Texto(pDataIN));
-            if (Cantidad(pDataIN) == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            if (PrimeroVacio(pDataIN))
             {
                 pDataOUT = new object[0];
                 pStError = "Sentencia SQL vacía";
