@@ -45,9 +45,9 @@ namespace ComBridge
 
 
         /// <summary>
-        /// On a communication failure or timeout it reconnects, logs in again and repeats the call
-        /// once. An exception from that second attempt leaves the catch block as it is, without
-        /// being wrapped in a COMException.
+        /// On a communication failure or timeout it reconnects and logs in again, but does not apply
+        /// the Delta a second time, as the server may already have applied it: the failure is
+        /// reported instead.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -72,32 +72,15 @@ namespace ComBridge
             {
                 throw new COMException(exFault.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException exComm)
             {
-                // The repeated call reuses OwnerData as the first attempt left it.
                 InicializaServer();
-                object vReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (vReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return vReturn;
-                }
+                throw new COMException(exComm.GetType().FullName + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exTimeout)
             {
                 InicializaServer();
-                object vReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (vReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return vReturn;
-                }               
+                throw new COMException(exTimeout.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -512,8 +495,8 @@ namespace ComBridge
             }
         }
         /// <summary>
-        /// On a communication failure or timeout it reconnects and repeats the statement once. If
-        /// the server ran it before the connection dropped, it runs a second time.
+        /// On a communication failure or timeout it reconnects and logs in again, but does not repeat
+        /// the statement, which the server may already have run: the failure is reported instead.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -529,27 +512,15 @@ namespace ComBridge
             {
                 throw new COMException(exFault.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException exComm)
             {
                 InicializaServer();
-                // pDataIN is cast again because the variable from the try block is out of scope
-                // here.
-                Object[] vDatIn = (Object[])pDataIN;
-                Object[] vDatOut;
-                int vRetorno = com.EjecutarSQL(vDatIn, out vDatOut, out pStError);
-                pDataOUT = vDatOut;
-                return vRetorno;
+                throw new COMException(exComm.GetType().FullName + "  " + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exTimeout)
             {
                 InicializaServer();
-                Object[] vDatIn = (Object[])pDataIN;
-                Object[] vDatOut;
-                int vRetorno = com.EjecutarSQL(vDatIn, out vDatOut, out pStError);
-                pDataOUT = vDatOut;
-                return vRetorno;
-
-               
+                throw new COMException(exTimeout.GetType().FullName + "  " + Message);
             }
 
             catch (Exception ex)

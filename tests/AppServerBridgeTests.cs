@@ -5,7 +5,28 @@ namespace ComBridge.Tests
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using AppServer;
+    using ComBridge.ServiceReference;
     using Xunit;
+
+    /// <summary>
+    /// The stand-in server, but the connection drops once EjecutarSQL or AS_ApplyUpdates has run.
+    /// </summary>
+    public class CaidaServer : BridgeServer, IBridgeService
+    {
+        public new int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            int vRetorno = base.EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+            OperationContext.Current.Channel.Abort();
+            return vRetorno;
+        }
+
+        public new object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            object vRetorno = base.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+            OperationContext.Current.Channel.Abort();
+            return vRetorno;
+        }
+    }
 
     /// <summary>
     /// Drives AppServerBridge as a client does, against the stand-in server hosted in-process. The
@@ -131,12 +152,23 @@ namespace ComBridge.Tests
             int vCuenta;
             midas.AS_ApplyUpdates("Pedidos", new byte[] { 7 }, 0, out vCuenta, ref vOwner);
             ReiniciarServidor();
+            Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "SELECT 2" }, out vDatOut, out vTxtError));
             Assert.Equal(0, cliente.EjecutarSQL(new object[] { "SELECT 2" }, out vDatOut, out vTxtError));
             ReiniciarServidor();
             Assert.Equal(new byte[] { 7 }, midas.AS_GetRecords("Pedidos", -1, out vCuenta, 0, "", ref vParams, ref vOwner));
             ReiniciarServidor();
             Assert.Throws<COMException>(() => midas.AS_Execute("Pedidos", "", ref vParams, ref vOwner));
             Assert.Throws<COMException>(() => cliente.Generic(DBNull.Value, out vDatOut));
+            host.Abort();
+            host = new ServiceHost(typeof(CaidaServer));
+            host.AddServiceEndpoint(typeof(IBridgeService), new NetTcpBinding(SecurityMode.None), "net.tcp://" + Server + "/" + Service);
+            host.Open();
+            cliente.Set_Appserver(Server, Service);
+            Login();
+            Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "INSERT 1" }, out vDatOut, out vTxtError));
+            Assert.Throws<COMException>(() => midas.AS_ApplyUpdates("Altas", new byte[] { 1 }, 0, out vCuenta, ref vOwner));
+            Assert.Single(lineas.ToString().Split('\n'), l => l.StartsWith("EjecutarSQL INSERT 1"));
+            Assert.Single(lineas.ToString().Split('\n'), l => l.StartsWith("AS_ApplyUpdates Altas"));
         }
 
         [Fact]
