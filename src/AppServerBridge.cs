@@ -547,12 +547,16 @@ namespace ComBridge
         }
         /// <summary>
         /// Saves both values for later reconnects, then builds a new channel. Any previous channel
-        /// is replaced without being closed here.
+        /// is aborted first, which releases its connection and its factory.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {            
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                (com as IClientChannel).Abort();
+            }
             com = (new ServiceWrapper<ServiceReference.IBridgeService>(valueA, valueB)).Channel;
         }
         void OnChannelFaulted(object sender, EventArgs e)

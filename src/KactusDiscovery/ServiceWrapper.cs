@@ -17,7 +17,10 @@ namespace KactusDiscovery
         {
             NetTcpBinding vBinding = new NetTcpBinding(SecurityMode.None);
             EndpointAddress vDireccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
-            channel = new ChannelFactory<T>(vBinding, vDireccion).CreateChannel();
+            ChannelFactory<T> vFabrica = new ChannelFactory<T>(vBinding, vDireccion);
+            channel = vFabrica.CreateChannel();
+            // The factory serves only this channel, so it is released when the channel closes.
+            ((ICommunicationObject)channel).Closed += delegate { vFabrica.Abort(); };
         }
 
         /// <summary>
