@@ -310,10 +310,10 @@ namespace ComBridge
             {
                 throw new COMException(exFault.Message);
             }
-            catch (System.ServiceModel.CommunicationException Comm_ex)
+            catch (System.ServiceModel.CommunicationException exComm)
             {
                 p_data_out = 0;
-                p_txtError = Comm_ex.Message;
+                p_txtError = exComm.Message;
                 return 0;
             }
             catch (System.TimeoutException exTimeout)
