@@ -37,11 +37,11 @@ namespace ComBridge
         /// </summary>
         private string g_Txterror;
         /// <summary>
-        /// The two values last passed to Set_Appserver, kept so a reconnect rebuilds the channel
-        /// with the same arguments.
+        /// The server and the service last passed to Set_Appserver (valueA and valueB), kept so a
+        /// reconnect rebuilds the channel with the same arguments.
         /// </summary>
-        private string g_valueA; 
-        private string g_valueB;
+        private string g_servidor; 
+        private string g_servicio;
 
 
         /// <summary>
@@ -538,7 +538,7 @@ namespace ComBridge
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB );          
+            Set_Appserver(g_servidor, g_servicio );          
             // Only a return of 1 throws. A login that returns 0 after its own communication
             // failure lets the caller continue to the repeated call.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) {
@@ -551,8 +551,8 @@ namespace ComBridge
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {            
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = valueA;
+            g_servicio = valueB;
             if (com != null)
             {
                 (com as IClientChannel).Abort();

@@ -10,13 +10,13 @@ namespace KactusDiscovery
         private T channel;
 
         /// <summary>
-        /// valueA is the server (host and port, such as 127.0.0.1:8523) and valueB the service's
-        /// name; the channel goes to net.tcp://valueA/valueB.
+        /// servidor is the host and port, such as 127.0.0.1:8523, and servicio the service's name;
+        /// the channel goes to net.tcp://servidor/servicio.
         /// </summary>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
             NetTcpBinding vBinding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress vDireccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress vDireccion = new EndpointAddress("net.tcp://" + servidor + "/" + servicio);
             ChannelFactory<T> vFabrica = new ChannelFactory<T>(vBinding, vDireccion);
             channel = vFabrica.CreateChannel();
             // The factory serves only this channel, so it is released when the channel closes.
