@@ -161,8 +161,7 @@ namespace ComBridge
 
             try
             {
-                Object vRetorno = com.AS_DataRequest(ProviderName, vDatIn);
-                return vRetorno;
+                return com.AS_DataRequest(ProviderName, vDatIn);
             }
             catch (System.ServiceModel.FaultException exFault)
             {
@@ -171,8 +170,7 @@ namespace ComBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                Object vRetorno = com.AS_DataRequest(ProviderName, vDatIn);
-                return vRetorno;
+                return com.AS_DataRequest(ProviderName, vDatIn);
             }
             catch (System.TimeoutException exTimeout)
             {
@@ -187,8 +185,7 @@ namespace ComBridge
         {
             try
             {
-                Object vRetorno = com.AS_GetProviderNames();
-                return vRetorno;
+                return com.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException exFault)
             {
@@ -197,8 +194,7 @@ namespace ComBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                Object vRetorno = com.AS_GetProviderNames();
-                return vRetorno;
+                return com.AS_GetProviderNames();
             }
             catch (System.TimeoutException exTimeout)
             {
@@ -213,8 +209,7 @@ namespace ComBridge
         {
             try
             {
-                Object vRetorno = com.AS_GetParams(ProviderName, ref OwnerData);
-                return vRetorno;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException exFault)
             {
@@ -223,8 +218,7 @@ namespace ComBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                Object vRetorno = com.AS_GetParams(ProviderName, ref OwnerData);
-                return vRetorno;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException exTimeout)
             {
@@ -239,8 +233,7 @@ namespace ComBridge
         {
             try
             {
-                Object vRetorno = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return vRetorno;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException exFault)
             {
@@ -249,8 +242,7 @@ namespace ComBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                Object vRetorno = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return vRetorno;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException exTimeout)
             {
@@ -371,8 +363,7 @@ namespace ComBridge
         {
             try
             {
-                DateTime vRetorno = com.BuscarFechaServidor();
-                return vRetorno;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException exFault)
             {
@@ -450,8 +441,7 @@ namespace ComBridge
             try
             {
                 Object[] vDatIn = (Object[])pDataIN;               
-                int vRetorno = com.GenerarRMT(vDatIn);                
-                return vRetorno;
+                return com.GenerarRMT(vDatIn);
             }
             catch (System.ServiceModel.FaultException exFault)
             {
