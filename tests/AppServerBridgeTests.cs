@@ -160,9 +160,7 @@ namespace ComBridge.Tests
             Assert.Throws<COMException>(() => midas.AS_Execute("Pedidos", "", ref vParams, ref vOwner));
             Assert.Throws<COMException>(() => cliente.Generic(DBNull.Value, out vDatOut));
             host.Abort();
-            host = new ServiceHost(typeof(CaidaServer));
-            host.AddServiceEndpoint(typeof(IBridgeService), new NetTcpBinding(SecurityMode.None), "net.tcp://" + Server + "/" + Service);
-            host.Open();
+            host = BridgeServer.Open(Server, Service, typeof(CaidaServer));
             cliente.Set_Appserver(Server, Service);
             Login();
             Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "INSERT 1" }, out vDatOut, out vTxtError));

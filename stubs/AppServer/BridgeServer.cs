@@ -23,11 +23,12 @@ namespace AppServer
         private string usuario;
 
         /// <summary>
-        /// Hosts the service at net.tcp://server/service, with the binding of ServiceWrapper.
+        /// Hosts the service at net.tcp://server/service, with the binding of ServiceWrapper; tipo
+        /// is the BridgeServer class that serves it, BridgeServer itself when it is null.
         /// </summary>
-        public static ServiceHost Open(string server, string service)
+        public static ServiceHost Open(string server, string service, Type tipo = null)
         {
-            ServiceHost vHost = new ServiceHost(typeof(BridgeServer));
+            ServiceHost vHost = new ServiceHost(tipo ?? typeof(BridgeServer));
             vHost.AddServiceEndpoint(typeof(IBridgeService), new NetTcpBinding(SecurityMode.None), "net.tcp://" + server + "/" + service);
             vHost.Open();
             return vHost;
